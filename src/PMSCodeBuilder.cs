@@ -149,8 +149,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
             var returnValueParser = new TableEntityReturnValueParser<PartInfoBase>(partInfoName);
             PartInfoBase assistiantInfo = null;
 
-            // For delete-id table types no part info is attached, yet AssistantInfo is read a few
-            // lines later.
+            // For delete-id table types no part info is attached, and AssistantInfo stays null.
             returnValueParser.IsDeleteId = SystemKey.IsDeleteId(tableEnt.TableType);
             if (!returnValueParser.IsDeleteId)
             {
@@ -161,7 +160,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
 
             compileTableEnt.ResultValueParser = returnValueParser;
             var compileTableRsult = compileTableEnt.Compile(tableEnt);
-            compileTableRsult.Id = returnValueParser.AssistantInfo.Data.ContainsKey("ID") ? returnValueParser.AssistantInfo.Data["ID"] : null;
+            compileTableRsult.Id = returnValueParser.AssistantInfo?.Data.ContainsKey("ID") == true ? returnValueParser.AssistantInfo.Data["ID"] : null;
             compileTableRsult.GenPNAssginment();
 
             //添加partinfo 注释****************
