@@ -252,10 +252,10 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
                         // Drawings are matched to each generated function by their if/else key
                         // value.
                         List<DrawingInfoBase> drawList = assistiantInfo.PartDrawingList.Where(drawingInfo => ifelseGen.IfElseKey.FetchValue(drawingInfo) as string == item.Key).ToList();
-                        item.Value.Annotation=new VBStatementAnnotation(
-                            new GenAnnotationInfoForEntity(drawingName, drawList[0]).GenAnnotation());
                         if (drawList.Count > 0)
                         {
+                            item.Value.Annotation=new VBStatementAnnotation(
+                                new GenAnnotationInfoForEntity(drawingName, drawList[0]).GenAnnotation());
                             CompileDrawingInfo<DrawingInfoBase>(drawList[0], drawingName,
                                                                     item.Value);
                             CompileBomAssociateRange(drawList[0].DataConfigableRang, item.Value);
