@@ -205,10 +205,9 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
                                     rangecofigresult3.DataConfigableRang =
                                         new Dictionary<string, ConfigableEntity>();
                                 }
-                                // Unlike the part branch, there is no duplicate-name check here.
-                                // Two drawing utility configs with the same Name on one drawing
-                                // make Dictionary.Add throw ArgumentException.
-                                rangecofigresult3.DataConfigableRang.Add(rangecofig1.RangeFullInfo.Name, entiylist[0]);
+                                // As in the part branch, only the first entity per attached range
+                                // name is kept, so reading again over cached drawings keeps it.
+                                rangecofigresult3.DataConfigableRang.TryAdd(rangecofig1.RangeFullInfo.Name, entiylist[0]);
                             }
 
                         }

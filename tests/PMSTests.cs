@@ -25,6 +25,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Tests
         public void ReadsTheWorkbook()
         {
             var pms = Read();
+            pms.ReaderTest();
             Assert.Equal("PMS100", pms.Title.Data["Title"]);
             Assert.Equal("Y", pms.TitleId.Expand);
             Assert.Equal(new[] { "D", "L" }, pms.InputParameters.Select(p => p.Data["Name"]));
