@@ -141,9 +141,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
                         {
                             rangecofigresult2.Data.Add(("ID"), rangecofigresult1.Data["ID"]);
                         }
-                        // Copies the parent's "Remark" the same way, with the same requirement
-                        // that the parent row has the key.
-                        if (!rangecofigresult2.Data.ContainsKey("Remark"))
+                        // Copies the parent's "Remark" the same way, when the parent row has one.
+                        if (!rangecofigresult2.Data.ContainsKey("Remark") && rangecofigresult1.Data.ContainsKey("Remark"))
                         {
                             rangecofigresult2.Data.Add(("Remark"), rangecofigresult1.Data["Remark"]);
                         }

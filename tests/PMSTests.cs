@@ -50,6 +50,15 @@ namespace Jalnovik.EDS.ExcelAddIn.Tests
         }
 
         [Fact]
+        public void SubRowsOfARowWithoutRemarkGetNone()
+        {
+            FileData.Instance.Workbook.Worksheet("PMS").Cell("C15").Value = "";
+            var sub = Read().TableEntityList[2].SubEntityList.Single();
+            Assert.Equal("3", sub.Data["ID"]);
+            Assert.False(sub.Data.ContainsKey("Remark"));
+        }
+
+        [Fact]
         public void RangesNotConfiguredGiveNullOrEmptyLists()
         {
             FileData.Instance.RangeConfigInfoCollections.Remove("Input");
