@@ -107,9 +107,9 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
 
 
 
-            var rangecofigresult1s = this.GetRangeConfigByFindName("PartInfo");
+            var partInfoConfig = this.GetRangeConfigByFindName("PartInfo");
 
-            var drawresult = this.GetRangeConfigByFindName("Drawing");
+            var drawingConfig = this.GetRangeConfigByFindName("Drawing");
 
             // Utility ranges that attach to PartInfo and have IsFix == 0. Drawing utilities are
             // selected the same way below.
@@ -118,95 +118,91 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
             var checkDrawingUtilityList = this.ConfigList.Where(p => (p.RangeFullInfo.AssociateRange == "Drawing") && p.RangeFullInfo.IsFix == 0).ToList();
 
             // This throws NullReferenceException if the cache returns null for the Table config.
-            foreach (var rangecofigresult1 in this.TableEntityList)
+            foreach (var tableEntity in this.TableEntityList)
             {
-                Dictionary<string, object> dic = new Dictionary<string, object>();
                 var ComponentList = new List<PartInfoBase>();
                 // A table without sub-entities reads its parts directly by its own row range.
                 // Otherwise parts are read per sub-entity, and the table's own PartInfoList is
                 // left unset.
-                if (rangecofigresult1.SubEntityList == null || !rangecofigresult1.SubEntityList.Any())
+                if (tableEntity.SubEntityList == null || !tableEntity.SubEntityList.Any())
                 {
-                    rangecofigresult1.PartInfoList = GetEntityListFromCache<PartInfoBase>(rangecofigresult1s, rangecofigresult1.RowRange);
-                    ComponentList.AddRange(rangecofigresult1.PartInfoList);
+                    tableEntity.PartInfoList = GetEntityListFromCache<PartInfoBase>(partInfoConfig, tableEntity.RowRange);
+                    ComponentList.AddRange(tableEntity.PartInfoList);
                 }
                 else
                 {
-                    foreach (var rangecofigresult2 in rangecofigresult1.SubEntityList)
+                    foreach (var subEntity in tableEntity.SubEntityList)
                     {
                         // Copies the parent table row's ID into sub-entities that lack one. The
                         // indexer throws KeyNotFoundException if the parent row itself has no
                         // "ID".
-                        if (!rangecofigresult2.Data.ContainsKey("ID"))
+                        if (!subEntity.Data.ContainsKey("ID"))
                         {
-                            rangecofigresult2.Data.Add(("ID"), rangecofigresult1.Data["ID"]);
+                            subEntity.Data.Add("ID", tableEntity.Data["ID"]);
                         }
                         // Copies the parent's "Remark" the same way, when the parent row has one.
-                        if (!rangecofigresult2.Data.ContainsKey("Remark") && rangecofigresult1.Data.ContainsKey("Remark"))
+                        if (!subEntity.Data.ContainsKey("Remark") && tableEntity.Data.ContainsKey("Remark"))
                         {
-                            rangecofigresult2.Data.Add(("Remark"), rangecofigresult1.Data["Remark"]);
+                            subEntity.Data.Add("Remark", tableEntity.Data["Remark"]);
                         }
-                        rangecofigresult2.PartInfoList = GetEntityListFromCache<PartInfoBase>(rangecofigresult1s, rangecofigresult2.RowRange);
-                        ComponentList.AddRange(rangecofigresult2.PartInfoList);
+                        subEntity.PartInfoList = GetEntityListFromCache<PartInfoBase>(partInfoConfig, subEntity.RowRange);
+                        ComponentList.AddRange(subEntity.PartInfoList);
                     } 
                 }
 
-                foreach (var rangecofigresult2 in ComponentList)
+                foreach (var part in ComponentList)
                 {
                     // Part utility ranges are attached only when a Drawing range is configured.
                     // Without one, parts get no DataConfigableRang at all.
-                    if (drawresult != null && drawresult.Count > 0)
+                    if (drawingConfig != null && drawingConfig.Count > 0)
                     {
-                        Dictionary<string, object> dic1 = new Dictionary<string, object>();
-                        // dic1 is built but not passed anywhere in the shown code.
-                        dic1.Add(drawresult[0].RangeFullInfo.Name, new List<EntityBase>() { rangecofigresult2 });
-                        foreach (var rangecofig1 in checkPartUtilityList)
+                        foreach (var utilityConfig in checkPartUtilityList)
                         {
                             // The attached range config is checked against the PartInfo config
                             // before its entities are read by the part's row range.
-                            this.CheckAttachRangeConfig(rangecofig1, rangecofigresult1s);
-                            var entiylist = GetEntityListFromCache<ConfigableEntity>(rangecofig1, rangecofigresult2.RowRange);
-                            if (entiylist != null && entiylist.Count > 0)
+                            this.CheckAttachRangeConfig(utilityConfig, partInfoConfig);
+                            var entityList = GetEntityListFromCache<ConfigableEntity>(utilityConfig, part.RowRange);
+                            if (entityList != null && entityList.Count > 0)
                             {
-                                if (rangecofigresult2.DataConfigableRang == null)
+                                if (part.DataConfigableRang == null)
                                 {
-                                    rangecofigresult2.DataConfigableRang = new Dictionary<string, ConfigableEntity>();
+                                    part.DataConfigableRang = new Dictionary<string, ConfigableEntity>();
                                 }
                                 // Only the first entity found per attached range name is kept.
                                 // Later configs with the same name are ignored rather than
                                 // overwriting it.
-                                if (!rangecofigresult2.DataConfigableRang.Keys.Contains(rangecofig1.RangeFullInfo.Name))
+                                if (!part.DataConfigableRang.Keys.Contains(utilityConfig.RangeFullInfo.Name))
                                 {
-                                    rangecofigresult2.DataConfigableRang.Add(rangecofig1.RangeFullInfo.Name, entiylist[0]);
+                                    part.DataConfigableRang.Add(utilityConfig.RangeFullInfo.Name, entityList[0]);
                                 }
                             }
                         }
                     }
                     // Drawings are looked up by the part's row range, so each part gets only the
                     // drawing rows that fall within its own rows.
-                    rangecofigresult2.PartDrawingList = GetEntityListFromCache<DrawingInfoBase>(drawresult, rangecofigresult2.RowRange);
+                    part.PartDrawingList = GetEntityListFromCache<DrawingInfoBase>(drawingConfig, part.RowRange);
 
                     // With no drawing utility ranges configured, drawings are left without
                     // attached settings.
                     if (checkDrawingUtilityList == null) continue;
                     if (checkDrawingUtilityList.Count <= 0) continue;
-                    foreach (var rangecofigresult3 in rangecofigresult2.PartDrawingList)
+                    foreach (var drawing in part.PartDrawingList)
                     {
-                        foreach (var rangecofig1 in checkDrawingUtilityList)
+                        foreach (var utilityConfig in checkDrawingUtilityList)
                         {
-                            this.CheckAttachRangeConfig(rangecofig1, drawresult);
-                            var entiylist = GetEntityListFromCache<ConfigableEntity>(rangecofig1,
-                                rangecofigresult3.RowRange);
-                            if (entiylist != null && entiylist.Count > 0)
+                            this.CheckAttachRangeConfig(utilityConfig, drawingConfig);
+                            var entityList = GetEntityListFromCache<ConfigableEntity>(utilityConfig,
+                                drawing.RowRange);
+                            if (entityList != null && entityList.Count > 0)
                             {
-                                if (rangecofigresult3.DataConfigableRang == null)
+                                if (drawing.DataConfigableRang == null)
                                 {
-                                    rangecofigresult3.DataConfigableRang =
+                                    drawing.DataConfigableRang =
                                         new Dictionary<string, ConfigableEntity>();
                                 }
                                 // As in the part branch, only the first entity per attached range
                                 // name is kept, so reading again over cached drawings keeps it.
-                                rangecofigresult3.DataConfigableRang.TryAdd(rangecofig1.RangeFullInfo.Name, entiylist[0]);
+                                drawing.DataConfigableRang.TryAdd(utilityConfig.RangeFullInfo.Name, entityList[0]);
                             }
 
                         }
