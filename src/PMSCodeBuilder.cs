@@ -65,8 +65,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.PMS
 
             foreach (EpdRangeInfoDto rangeConfig in GetAssociateConfigableRange("Formula"))
             { 
-                List<ConfigableEntity> entiyList = ExcelData.GetEntityListFromCache<ConfigableEntity>(rangeConfig);
-                CompileFormulaAssociate(entiyList, rangeConfig, FunSelectSubPart);
+                List<ConfigableEntity> entityList = ExcelData.GetEntityListFromCache<ConfigableEntity>(rangeConfig);
+                CompileFormulaAssociate(entityList, rangeConfig, FunSelectSubPart);
             }
 
             CompileTableEntities(ExcelData.TableEntityList);
